@@ -275,9 +275,8 @@ namespace Selnotec.Activity.Data
             }
             else
             {
-                // This uses EndIndex-1 rather than StartIndex-1, so for pages after the first the
-                // boundary skips more than the rows before StartIndex.
-                sqlstr = "select top " + (EndIndex - 1).ToString() + " " + pxstr + " from " + table + " where " + where + " order by " + pxstr + " " + pxtype;
+                // The boundary is the key of the last row before StartIndex.
+                sqlstr = "select top " + (StartIndex - 1).ToString() + " " + pxstr + " from " + table + " where " + where + " order by " + pxstr + " " + pxtype;
                 sqlstr = "select " + func + "(" + pxstr + ") from (" + sqlstr + ") temt";
                 sqlstr = "select top " + rowc + " " + fileds + " from " + table + " where  " + where + " and " + pxstr + orderx + "(" + sqlstr + ") order by " + pxstr + " " + pxtype;
             }

@@ -75,13 +75,10 @@ namespace Selnotec.Activity.Utility
             // appended last.
             return HttpUtility.HtmlAttributeEncode(Get_Para() + PageCountStr + "=" + RecordCount + "&" + Pagestr + "=" + cpage);
         }
-        /// <summary>
-        /// Output accumulates across calls, so ToString on the same instance appends the links a
-        /// second time.
-        /// </summary>
         StringBuilder SB = new StringBuilder();
         public override string ToString()
         {
+            SB.Remove(0, SB.Length);
             SetFenYe();
             return SB.ToString();
         }

@@ -220,7 +220,6 @@ namespace Selnotec.Activity.Utility
                     MatchCollection ms2 = r2.Matches(cols);
                     foreach (Match m2 in ms2)
                     {
-                        cols = m2.Value;
                         string fn = m2.Value.Replace("<%#", "").Replace("%>", "");
                         string f = fn.Substring(0, fn.IndexOf("("));
                         fn = fn.Substring(fn.IndexOf("(") + 1, fn.Length - f.Length - 2);
