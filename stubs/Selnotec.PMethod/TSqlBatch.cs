@@ -16,21 +16,21 @@ namespace Selnotec.PMethod.Sql
 {
     internal class TSqlBatch
     {
-        /// <summary>A statement: plain tokens, an IF with its branches, or a BEGIN ... END block.</summary>
+        /// <summary>A statement: plain tokens, an IF with the statement it guards, or a BEGIN ... END block.</summary>
         class Stmt
         {
             public List<string> Tokens;
             public List<string> Cond;
-            public Stmt Then, Else;
+            public Stmt Then;
             public List<Stmt> Body;
         }
 
         static readonly Regex TokenRe = new Regex(
-            @"\s+|--[^\n]*|/\*.*?\*/|N?'(?:[^']|'')*'|\[[^\]]*\]|@@?\w+|\d+(?:\.\d+)?|\w+|<>|<=|>=|!=|.",
+            @"\s+|--[^\n]*|/\*.*?\*/|'(?:[^']|'')*'|\[[^\]]*\]|@@?\w+|\d+(?:\.\d+)?|\w+|<>|<=|>=|!=|.",
             RegexOptions.Singleline);
 
         static readonly HashSet<string> Starts = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-            { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "COMMIT", "ROLLBACK", "CREATE", "DROP", "ALTER" };
+            { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "BEGIN", "END", "COMMIT", "ROLLBACK", "CREATE" };
 
         readonly SqliteConnection conn;
         readonly Dictionary<string, object> vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -80,34 +80,24 @@ namespace Selnotec.PMethod.Sql
             return pos < toks.Count;
         }
 
-        /// <summary>Whether the token at i starts a new statement after the tokens gathered so far.</summary>
-        bool StartsStatement(int i, List<string> gathered)
+        /// <summary>Whether the token at i starts a new statement; SET starts one only before a variable.</summary>
+        bool StartsStatement(int i)
         {
-            if (!Starts.Contains(toks[i])) return false;
             if (Is(i, "SET")) return i + 1 < toks.Count && toks[i + 1].StartsWith("@");
-            if (Is(i, "SELECT"))
-            {
-                string prev = gathered[gathered.Count - 1].ToUpperInvariant();
-                if (prev == "UNION" || prev == "ALL" || prev == "EXCEPT" || prev == "INTERSECT") return false;
-                if (gathered[0].Equals("INSERT", StringComparison.OrdinalIgnoreCase)
-                    && !gathered.Contains("VALUES", StringComparer.OrdinalIgnoreCase)) return false;
-            }
-            return true;
+            return Starts.Contains(toks[i]);
         }
 
         /// <summary>Gathers tokens up to the next statement at the outer level.</summary>
         List<string> Gather()
         {
             List<string> list = new List<string>();
-            int depth = 0, cases = 0;
+            int depth = 0;
             while (pos < toks.Count)
             {
                 string t = toks[pos];
-                if (depth == 0 && cases == 0 && list.Count > 0 && (t == ";" || StartsStatement(pos, list))) break;
+                if (depth == 0 && list.Count > 0 && (t == ";" || StartsStatement(pos))) break;
                 if (t == "(") depth++;
                 else if (t == ")") depth--;
-                else if (Is(pos, "CASE")) cases++;
-                else if (Is(pos, "END") && cases > 0) cases--;
                 list.Add(t);
                 pos++;
             }
@@ -123,12 +113,6 @@ namespace Selnotec.PMethod.Sql
                 s.Cond = Gather();
                 SkipSemicolons();
                 s.Then = Parse();
-                if (SkipSemicolons() && Is(pos, "ELSE"))
-                {
-                    pos++;
-                    SkipSemicolons();
-                    s.Else = Parse();
-                }
             }
             else if (Is(pos, "BEGIN") && !IsTran(pos + 1))
             {
@@ -165,8 +149,7 @@ namespace Selnotec.PMethod.Sql
                 q.AddRange(s.Cond);
                 q.AddRange(new[] { "THEN", "1", "ELSE", "0", "END" });
                 DataTable dt = Read(q);
-                Stmt branch = Convert.ToInt32(dt.Rows[0][0]) == 1 ? s.Then : s.Else;
-                if (branch != null) Exec(branch);
+                if (Convert.ToInt32(dt.Rows[0][0]) == 1) Exec(s.Then);
                 return;
             }
             List<string> t = s.Tokens;
@@ -205,13 +188,11 @@ namespace Selnotec.PMethod.Sql
         /// <summary>SELECT @a=expr,@b=col FROM ...: assigns the values of the last row and gives no result set.</summary>
         bool SelectAssigns(List<string> t)
         {
-            int i = 1;
-            if (t.Count > 3 && t[1].Equals("TOP", StringComparison.OrdinalIgnoreCase)) i = 3;
-            if (i + 1 >= t.Count || !t[i].StartsWith("@") || t[i].StartsWith("@@") || t[i + 1] != "=") return false;
+            if (t.Count < 3 || !t[1].StartsWith("@") || t[1].StartsWith("@@") || t[2] != "=") return false;
             List<string> names = new List<string>();
-            List<string> q = t.Take(i).ToList();
+            List<string> q = new List<string> { t[0] };
             int depth = 0;
-            for (int j = i; j < t.Count; j++)
+            for (int j = 1; j < t.Count; j++)
             {
                 if (depth == 0 && t[j].Equals("FROM", StringComparison.OrdinalIgnoreCase))
                 {
@@ -220,7 +201,7 @@ namespace Selnotec.PMethod.Sql
                 }
                 if (t[j] == "(") depth++;
                 else if (t[j] == ")") depth--;
-                if (depth == 0 && (j == i || t[j - 1] == ",") && t[j].StartsWith("@") && j + 1 < t.Count && t[j + 1] == "=")
+                if (depth == 0 && (j == 1 || t[j - 1] == ",") && t[j].StartsWith("@") && j + 1 < t.Count && t[j + 1] == "=")
                 {
                     names.Add(t[j]);
                     j++;
@@ -265,16 +246,13 @@ namespace Selnotec.PMethod.Sql
             for (int i = 1; i < t.Count; i++)
             {
                 if (!t[i].Equals("IDENTITY", StringComparison.OrdinalIgnoreCase)) continue;
-                int close = t.IndexOf(")", i);
-                if (i + 1 < t.Count && t[i + 1] == "(") t.RemoveRange(i, close - i + 1);
-                else t.RemoveAt(i);
-                if (t[i - 1].Equals("int", StringComparison.OrdinalIgnoreCase)) t[i - 1] = "INTEGER";
-                if (i + 1 < t.Count && t[i].Equals("PRIMARY", StringComparison.OrdinalIgnoreCase))
-                    t.Insert(i + 2, "AUTOINCREMENT");
+                t.RemoveRange(i, t.IndexOf(")", i) - i + 1);
+                t[i - 1] = "INTEGER";
+                t.Insert(i + 2, "AUTOINCREMENT");
             }
         }
 
-        /// <summary>Rewrites @@IDENTITY, @@ERROR, N'' and SELECT TOP n, and binds the variables by name.</summary>
+        /// <summary>Rewrites @@IDENTITY, @@ERROR and SELECT TOP n, and binds the variables by name.</summary>
         SqliteCommand Command(List<string> src)
         {
             List<string> t = new List<string>();
@@ -284,8 +262,6 @@ namespace Selnotec.PMethod.Sql
                     t.Add(identity == DBNull.Value ? "NULL" : Convert.ToString(identity, CultureInfo.InvariantCulture));
                 else if (x.Equals("@@ERROR", StringComparison.OrdinalIgnoreCase))
                     t.Add("0"); // an error throws, so a statement that is reached follows no error
-                else if (x.StartsWith("N'"))
-                    t.Add(x.Substring(1));
                 else
                     t.Add(x);
             }
@@ -351,14 +327,9 @@ namespace Selnotec.PMethod.Sql
                 for (int i = 0; i < n; i++)
                 {
                     List<Type> types = rows.Where(x => x[i] != DBNull.Value).Select(x => x[i].GetType()).Distinct().ToList();
-                    Type type = types.Count == 1 ? types[0]
-                        : types.Count == 2 && types.Contains(typeof(int)) && types.Contains(typeof(long)) ? typeof(long)
-                        : types.Count > 1 ? typeof(object)
-                        : decl[i].Contains("INT") ? typeof(int)
-                        : decl[i].Contains("DATE") ? typeof(DateTime) : typeof(string);
                     string name = r.GetName(i);
-                    if (string.IsNullOrEmpty(name) || dt.Columns.Contains(name)) name = "Column" + (i + 1);
-                    dt.Columns.Add(name, type);
+                    if (dt.Columns.Contains(name)) name = "Column" + (i + 1); // SELECT 2, 2 names two columns "2"
+                    dt.Columns.Add(name, types.Count == 1 ? types[0] : typeof(object));
                 }
                 foreach (object[] row in rows) dt.Rows.Add(row);
                 return dt;

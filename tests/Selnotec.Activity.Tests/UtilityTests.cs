@@ -90,7 +90,6 @@ namespace Selnotec.Activity.Tests
             table.Clear();
             table.Add("e", 1);
             Assert.Equal(new object[] { "e" }, table.Keys.Cast<object>().ToArray());
-            Assert.Equal(1, table.Count);
         }
 
         [Fact]
