@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Data;
+using System.Text.RegularExpressions;
 using Selnotec.PMethod.Sql;
 using System.Data.SqlClient;
 using Selnotec.PMethod;
@@ -210,12 +211,14 @@ namespace Selnotec.Activity.Data
         /// <returns></returns>
         public static string GetPageSql(string fileds, string table, string where, string pxstr, int StartIndex, int EndIndex)
         {
-            string pxstr2 = pxstr;
-            // A placeholder stops asc and desc from swapping twice; any "asc" or "desc" text
-            // inside column names is rewritten as well.
-            pxstr2 = pxstr2.Replace("asc", "zjsasc");
-            pxstr2 = pxstr2.Replace("desc", "asc");
-            pxstr2 = pxstr2.Replace("zjsasc", "desc");
+            // Each sort term is reversed: a closing asc or desc swaps, and a term with neither gets desc.
+            string[] terms = Regex.Split(pxstr, @",(?![^(]*\))");
+            for (int t = 0; t < terms.Length; t++)
+            {
+                Match m = Regex.Match(terms[t], @"^(.*?)\s+(asc|desc)\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                terms[t] = m.Success ? m.Groups[1].Value + (m.Groups[2].Value.ToLower() == "asc" ? " desc" : " asc") : terms[t].TrimEnd() + " desc";
+            }
+            string pxstr2 = string.Join(",", terms);
 
             // A range that is empty or reversed gives 0 rows.
             int rowc = EndIndex - StartIndex + 1;

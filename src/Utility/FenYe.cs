@@ -107,7 +107,7 @@ namespace Selnotec.Activity.Utility
                 else
                 {
                     // Near the end the window is pinned to the last five pages.
-                    a = PageCount - 4;
+                    a = Math.Max(PageCount - 4, 1);
                     b = PageCount;
                 }
             }

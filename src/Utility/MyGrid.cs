@@ -64,13 +64,14 @@ namespace Selnotec.Activity.Utility
             PageCountStr = Pagestr + "count";
             System.Web.HttpRequest request = System.Web.HttpContext.Current.Request;
             var s = System.Web.HttpUtility.ParseQueryString(request.Url.Query, Encoding.GetEncoding("gb2312"));
-            if (!String.IsNullOrEmpty(s[Pagestr]))
+            int value;
+            if (int.TryParse(s[Pagestr], out value))
             {
-                Cpage = int.Parse(s[Pagestr]);
+                Cpage = value;
             }
-            if (!String.IsNullOrEmpty(s[PageCountStr]))
+            if (int.TryParse(s[PageCountStr], out value))
             {
-                RecordCount = int.Parse(s[PageCountStr]);
+                RecordCount = value;
             }
         }
 
@@ -250,7 +251,7 @@ namespace Selnotec.Activity.Utility
                         }
                         else
                         {
-                            cols = cols.Replace(m.Value, dr[m.Value.Replace("{", "").Replace("}", "")].ToString());
+                            cols = cols.Replace(m.Value, System.Web.HttpUtility.HtmlEncode(dr[m.Value.Replace("{", "").Replace("}", "")].ToString()));
                         }
                     }
                     SB.Append(cols);
@@ -301,11 +302,11 @@ namespace Selnotec.Activity.Utility
             {
                 foreach (string key in request.QueryString)
                 {
-                    if (key.ToUpper() == "__VIEWSTATE" || key.ToUpper() == "__EVENTVALIDATION")
+                    if (key == null || key.ToUpper() == "__VIEWSTATE" || key.ToUpper() == "__EVENTVALIDATION")
                     {
                         continue;
                     }
-                    if (ce.IndexOf(key) == -1)
+                    if (("|" + ce + "|").IndexOf("|" + key + "|") == -1)
                     {
                         url += EncodeParam(key) + "=" + EncodeParam(request.QueryString[key]) + "&";
                     }
@@ -315,11 +316,11 @@ namespace Selnotec.Activity.Utility
             {
                 foreach (string key in request.Form)
                 {
-                    if (key.ToUpper() == "__VIEWSTATE" || key.ToUpper() == "__EVENTVALIDATION")
+                    if (key == null || key.ToUpper() == "__VIEWSTATE" || key.ToUpper() == "__EVENTVALIDATION")
                     {
                         continue;
                     }
-                    if (ce.IndexOf(key) == -1)
+                    if (("|" + ce + "|").IndexOf("|" + key + "|") == -1)
                     {
                         url += EncodeParam(key) + "=" + EncodeParam(request.Form[key]) + "&";
                     }
@@ -376,7 +377,7 @@ namespace Selnotec.Activity.Utility
                 }
                 else
                 {
-                    k = PageCount - 4;
+                    k = Math.Max(PageCount - 4, 1);
                     j = PageCount;
                 }
             }

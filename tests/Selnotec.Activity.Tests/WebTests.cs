@@ -90,9 +90,10 @@ namespace Selnotec.Activity.Tests
             var grid = new MyGrid { dt = dt, FY_OK = false, Data_Control = box, TH_OK = true };
             Assert.Equal("", grid.DataBind());
             Assert.Contains("<th Height=25 style='background-color:#006699;color:#ffffff'>序号</th><th Height=25 style='background-color:#006699;color:#ffffff'>Id</th>", box.InnerHtml);
-            Assert.Contains("<td>1</td><td>7</td><td>x<y</td>", box.InnerHtml);
+            Assert.Contains("<td>1</td><td>7</td><td>x&lt;y</td>", box.InnerHtml);
             Assert.Contains("<td>2</td><td>8</td><td>z</td>", box.InnerHtml);
 
+            Web.Request("grid.aspx", "page=x&pagecount=y");
             var pager = new HtmlGenericControl("div");
             var repeater = new Repeater();
             grid = new MyGrid { dt = dt, myRepeater = repeater, FY_Control = pager, T_OK = false };
@@ -115,6 +116,7 @@ namespace Selnotec.Activity.Tests
             Assert.Equal(Enumerable.Range(1, 10), mids(DbHelper.GetPageSql("Mid,Name", "w_Model_Info", "1=1", "Mid asc", start, end)));
             DbHelper.SetPageInfo(2, 10, 25, out start, out end);
             Assert.Equal(Enumerable.Range(6, 10).Reverse(), mids(DbHelper.GetPageSql("Mid", "w_Model_Info", "1=1", "Mid desc", start, end)));
+            Assert.Equal(Enumerable.Range(11, 10), mids(DbHelper.GetPageSql("Mid", "w_Model_Info", "1=1", "Mid", start, end)));
             DbHelper.SetPageInfo(3, 10, 25, out start, out end);
             Assert.Equal(new[] { 21, 25 }, new[] { start, end });
             Assert.Equal(Enumerable.Range(21, 5), mids(DbHelper.GetPageSql("Mid", "w_Model_Info", "1=1", "Mid asc", start, end)));
