@@ -9,7 +9,7 @@ namespace Selnotec.Activity.Utility
     public class NoSortHashTable : Hashtable
     {
         /// <summary>
-        /// Must stay in step with the base table; only Add, Clear and Remove update it.
+        /// Must stay in step with the base table; Add, the indexer, Clear and Remove update it.
         /// </summary>
         ArrayList list = new ArrayList();
         /// <summary>
@@ -21,6 +21,15 @@ namespace Selnotec.Activity.Utility
         {
             base.Add(key, value);
             list.Add(key);
+        }
+        public override object this[object key]
+        {
+            get { return base[key]; }
+            set
+            {
+                if (!base.ContainsKey(key)) list.Add(key);
+                base[key] = value;
+            }
         }
         public override void Clear()
         {

@@ -89,7 +89,9 @@ namespace Selnotec.Activity.Tests
             Assert.Equal("B", table["b"]);
             table.Clear();
             table.Add("e", 1);
-            Assert.Equal(new object[] { "e" }, table.Keys.Cast<object>().ToArray());
+            table["f"] = 2;
+            table["e"] = 3;
+            Assert.Equal(new object[] { "e", "f" }, table.Keys.Cast<object>().ToArray());
         }
 
         [Fact]
