@@ -72,8 +72,8 @@ namespace Selnotec.Activity.DAL
                 parameters[2].Value = DateTime.Now;
                 parameters[3].Value = ActiveId;
 
-                // The check and the insert are separate commands, so two concurrent requests can
-                // both pass the check.
+                // Two concurrent requests can both pass the check; the unique key on UserId, ActiveId
+                // and ActorId then refuses the second insert, which throws.
                 object obj = DbHelper.GetSingle(DBType.CanWrite, CommandType.Text, strSql.ToString(), parameters);
 
                 // The contestant total is updated even when the insert returned no identity.

@@ -45,5 +45,6 @@ CREATE TABLE w_Model_Vote (
     UserId int NOT NULL,
     ActorId int NOT NULL,
     Addtime datetime NOT NULL,
-    ActiveId int NOT NULL
+    ActiveId int NOT NULL,
+    UNIQUE (UserId, ActiveId, ActorId)
 )

@@ -46,6 +46,17 @@ namespace Selnotec.Activity.Tests
             Assert.True(DAL.w_Model_Vote.DoVote(8, 1, mid) > 0);
             Assert.Equal(2, DAL.w_Model_Vote.GetVoteNum(mid));
             Assert.Equal(-1, DAL.w_Model_Vote.DoVote(9, 1, null));
+
+            // Two pages voting at once for the same visitor and baby store one vote.
+            int other = Db.SignUp(2, "Ben");
+            var start = new System.Threading.Barrier(8);
+            var votes = Enumerable.Range(0, 8).Select(i => System.Threading.Tasks.Task.Run(() =>
+            {
+                start.SignalAndWait();
+                try { return DAL.w_Model_Vote.DoVote(5, 1, other); } catch (Exception) { return -1; }
+            })).ToArray();
+            Assert.Single(votes, v => v.Result > 0);
+            Assert.Equal(1, DAL.w_Model_Vote.GetVoteNum(other));
         }
 
         [Fact]
