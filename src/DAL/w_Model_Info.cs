@@ -483,7 +483,7 @@ namespace Selnotec.Activity.DAL
         /// <returns>返回error表示失败</returns>
         public static string TongBuBabyInfo(int Mid, int State, int Img)
         {
-            string sql = "DECLARE @State int\r\n";
+            string sql = "SET XACT_ABORT ON\r\nDECLARE @State int\r\n";
             sql += "DECLARE @Mid int\r\n";
             sql += "DECLARE @IMg int\r\n";
             sql += "DECLARE @Msg varchar(10)\r\n";

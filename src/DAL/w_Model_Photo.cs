@@ -39,7 +39,7 @@ namespace Selnotec.Activity.DAL
             Object obj = DbHelper.GetSingle(DBType.CanWrite, CommandType.Text, strSql.ToString(), parameters);
             if ((obj == null) || (obj == DBNull.Value))
             {
-                return 1;
+                return -1;//已有同类照片
             }
             else
             {

@@ -144,9 +144,9 @@ namespace Selnotec.Activity.Utility
             }
 
             //首页
-            if (maxPage > 11 && PageNum > 4)
+            if (start > 2)
             {
-                // The first page gets a trailing "..." once the window has moved away from it.
+                // The first page gets a trailing "..." when the window leaves out page 2 or more.
                 sbPage.AppendFormat("<li><a href=\"" + PageUrl + "\" title=\"\">{0}...</a></li>", 1);
             }
             else

@@ -1,7 +1,7 @@
 // Stand-in (see SqlConn.cs): runs one SQL Server batch on SQLite. It splits the batch into
-// statements, runs IF, BEGIN ... END, DECLARE, SET @v and SELECT @v=... itself, and hands every other
-// statement to SQLite, translating only what SQLite cannot read: TOP, @@IDENTITY, @@ERROR,
-// BEGIN/COMMIT/ROLLBACK TRAN, UPDATE ... FROM with the target named again, and IDENTITY(1,1).
+// statements, runs IF, BEGIN ... END, DECLARE, SET @v and SELECT @v=... itself, passes over SET XACT_ABORT,
+// and hands every other statement to SQLite, translating only what SQLite cannot read: TOP, @@IDENTITY,
+// @@ERROR, BEGIN/COMMIT/ROLLBACK TRAN, UPDATE ... FROM with the target named again, and IDENTITY(1,1).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -160,6 +160,9 @@ namespace Selnotec.PMethod.Sql
                         vars[v] = DBNull.Value;
                     return;
                 case "SET":
+                    // SET XACT_ABORT ON holds here anyway: an error ends the batch and the open transaction
+                    // is rolled back when the connection closes.
+                    if (!t[1].StartsWith("@")) return;
                     // SET @v = expr
                     Assign(new List<string> { t[1] }, new List<string> { "SELECT" }.Concat(t.Skip(3)).ToList());
                     return;

@@ -67,7 +67,7 @@ namespace Selnotec.Activity.Tests
             Db.Photo(9, 1, "other.jpg");
             int pid = DAL.w_Model_Photo.Add(new Model.w_Model_Photo { Userid = 4, PhotoType = 2, Photo = "b.jpg", Addtime = DateTime.Now, ActiveId = 1 });
             Assert.Equal(2, pid);
-            Assert.Equal(1, DAL.w_Model_Photo.Add(new Model.w_Model_Photo { Userid = 4, PhotoType = 2, Photo = "c.jpg", Addtime = DateTime.Now, ActiveId = 1 }));
+            Assert.Equal(-1, DAL.w_Model_Photo.Add(new Model.w_Model_Photo { Userid = 4, PhotoType = 2, Photo = "c.jpg", Addtime = DateTime.Now, ActiveId = 1 }));
             Db.Photo(4, 1, "a.jpg");
             Db.Photo(4, 1, "x.jpg", activeId: 2);
 
