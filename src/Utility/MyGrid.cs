@@ -295,7 +295,7 @@ namespace Selnotec.Activity.Utility
         /// <returns></returns>
         public string Get_Para(String Filter)
         {
-            string ce = Filter;
+            string ce = "|" + Filter + "|";
             System.Web.HttpRequest request = System.Web.HttpContext.Current.Request;
             string url = request.FilePath.Replace("'", "%27").Replace("\"", "%22") + "?";
             if (request.RequestType == "GET")
@@ -306,7 +306,7 @@ namespace Selnotec.Activity.Utility
                     {
                         continue;
                     }
-                    if (("|" + ce + "|").IndexOf("|" + key + "|") == -1)
+                    if (ce.IndexOf("|" + key + "|") == -1)
                     {
                         url += EncodeParam(key) + "=" + EncodeParam(request.QueryString[key]) + "&";
                     }
@@ -320,7 +320,7 @@ namespace Selnotec.Activity.Utility
                     {
                         continue;
                     }
-                    if (("|" + ce + "|").IndexOf("|" + key + "|") == -1)
+                    if (ce.IndexOf("|" + key + "|") == -1)
                     {
                         url += EncodeParam(key) + "=" + EncodeParam(request.Form[key]) + "&";
                     }
