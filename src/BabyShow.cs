@@ -87,9 +87,7 @@ namespace Selnotec.Activity
             string tablename = "w_Model_Info";
 
             string sqlstr = string.Format("select * from {0} where {1}", tablename, sqlWhere);
-            IList<w_Model_Info> list = Selnotec.Activity.DAL.w_Model_Info.GetListModel(sqlstr);
-
-            return list;
+            return Selnotec.Activity.DAL.w_Model_Info.GetListModel(sqlstr);
 
         }
         /// <summary>
@@ -147,9 +145,7 @@ namespace Selnotec.Activity
             // Both orderings must match, or pages overlap or leave gaps; ties in VoteNum can move
             // between pages.
             string sqlstr = string.Format("select top {3} * from {0} where {1} and mid not in (select top {4} mid from {0} where {1} order by {2}) order by {2}", tablename, sqlWhere, filedOrder, PageSize, num);
-            IList<w_Model_Info> list = Selnotec.Activity.DAL.w_Model_Info.GetListModel(sqlstr);
-
-            return list;
+            return Selnotec.Activity.DAL.w_Model_Info.GetListModel(sqlstr);
         }
         /// <summary>
         /// 获取分组总数
@@ -158,8 +154,7 @@ namespace Selnotec.Activity
         /// <returns></returns>
         public static int GetBabyCountByGroupId(int GroupId)
         {
-            int Num = Selnotec.Activity.DAL.w_Model_Info.GetModelCount(ActiveId, GroupId);
-            return Num;
+            return Selnotec.Activity.DAL.w_Model_Info.GetModelCount(ActiveId, GroupId);
         }
         /// <summary>
         /// 根据userId来获取当前的图片(取出一张)
@@ -170,8 +165,7 @@ namespace Selnotec.Activity
         {
             // Uses the first photo the DAL returns, or a fixed placeholder image when there are
             // none.
-            IList<w_Model_Photo> Photos = new List<w_Model_Photo>();
-            Photos = Selnotec.Activity.DAL.w_Model_Photo.GetList(UserId, ActiveId);
+            IList<w_Model_Photo> Photos = Selnotec.Activity.DAL.w_Model_Photo.GetList(UserId, ActiveId);
             if (Photos.Count == 0)
                 return "http://images.shop.example/zhuanti/baby_20100429/392x265.jpg";
             else

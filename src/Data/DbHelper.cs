@@ -109,7 +109,7 @@ namespace Selnotec.Activity.Data
                 if (dbType == DBType.ReadOnly)
                 {
                     if (IsR)
-                        dt = (new SqlConn().sqlExecute(cmd));
+                        dt = new SqlConn().sqlExecute(cmd);
                     else
                         new SqlConn().sqlUpdate(cmd);
 
@@ -118,10 +118,9 @@ namespace Selnotec.Activity.Data
                 {
                     SqlConns sq = new SqlConns();
                     sq.isReadOnly = 0;//只读和可以读写数据库链接都有
-                    Object[] objs = null;
                     // For CanWrite, the first returned object is cast to a DataSet and its first
                     // table is used.
-                    objs = sq.ExecProcedures(cmd);
+                    Object[] objs = sq.ExecProcedures(cmd);
                     if (IsR)
                     {
                         var dsObj = (DataSet)objs[0];

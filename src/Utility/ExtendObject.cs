@@ -21,8 +21,7 @@ namespace Selnotec.Activity.Utility
             PropertyInfo pinfo = obj.GetType().GetProperty(pName);
             if (pinfo != null)
             {
-                object curValue = pinfo.GetValue(obj, null);
-                return curValue;
+                return pinfo.GetValue(obj, null);
             }
             return null;
         }

@@ -159,8 +159,7 @@ namespace Selnotec.Activity.Utility
         /// <returns></returns>
         public Object DoFun(String funname, Object[] para)
         {
-            Object returnvalue = type.InvokeMember(funname, BindingFlags.InvokeMethod, null, FunObject, para);
-            return returnvalue;
+            return type.InvokeMember(funname, BindingFlags.InvokeMethod, null, FunObject, para);
         }
         /// <summary>
         /// 构建表格
@@ -191,8 +190,7 @@ namespace Selnotec.Activity.Utility
             }
             #endregion
 
-            string bodytagHead = "";
-            bodytagHead = "<" + bodytag + " " + NormalStyle + ">";
+            string bodytagHead = "<" + bodytag + " " + NormalStyle + ">";
             string bodytagfoot = "</" + bodytag + ">";
             string contag_head = "<" + contag + ">";
             string contag_foot = "</" + contag + ">";

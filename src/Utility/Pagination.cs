@@ -73,9 +73,7 @@ namespace Selnotec.Activity.Utility
         public override string ToString()
         {
             //得到具体的分页
-            StringBuilder sbHtml = GetPageStr();
-
-            return sbHtml.ToString();
+            return GetPageStr().ToString();
         }
 
         /// <summary>
