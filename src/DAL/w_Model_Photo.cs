@@ -66,7 +66,7 @@ namespace Selnotec.Activity.DAL
 
         public static IList<Model.w_Model_Photo> GetList(DataTable dt)
         {
-            IList<Model.w_Model_Photo> List = new List<Model.w_Model_Photo>();
+            IList<Model.w_Model_Photo> list = new List<Model.w_Model_Photo>();
             if ((dt != null) && (dt.Rows.Count > 0))
             {
                 foreach (DataRow row in dt.Rows)
@@ -93,10 +93,10 @@ namespace Selnotec.Activity.DAL
                     {
                         tmpModel.ActiveId = int.Parse(row["ActiveId"].ToString());
                     }
-                    List.Add(tmpModel);
+                    list.Add(tmpModel);
                 }
             }
-            return List;
+            return list;
         }
         #endregion  BasicMethod
     }

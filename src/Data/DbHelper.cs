@@ -86,7 +86,7 @@ namespace Selnotec.Activity.Data
         /// <param name="cmdParms"></param>
         /// <param name="sql"></param>
         /// <param name="entity"></param>
-        private static DataTable GetDatatable(DBType dbType, CommandType commandType, string sql, SqlParameter[] cmdParms, bool IsR)
+        private static DataTable GetDatatable(DBType dbType, CommandType commandType, string sql, SqlParameter[] cmdParms, bool returnsTable)
         {
             DataTable dt = null;
             SqlCommand cmd = new SqlCommand(sql);
@@ -108,7 +108,7 @@ namespace Selnotec.Activity.Data
                 // Any other DBType value runs nothing and returns null.
                 if (dbType == DBType.ReadOnly)
                 {
-                    if (IsR)
+                    if (returnsTable)
                         dt = new SqlConn().sqlExecute(cmd);
                     else
                         new SqlConn().sqlUpdate(cmd);
@@ -121,7 +121,7 @@ namespace Selnotec.Activity.Data
                     // For CanWrite, the first returned object is cast to a DataSet and its first
                     // table is used.
                     Object[] objs = sq.ExecProcedures(cmd);
-                    if (IsR)
+                    if (returnsTable)
                     {
                         var dsObj = (DataSet)objs[0];
                         dt = dsObj.Tables[0];

@@ -105,17 +105,17 @@ namespace Selnotec.Activity.Utility
             Get_Param();
             if (dt == null)
             {
-                int cloumn_i = (Cpage - 1) * PageSize + 1;
-                int cloumn_j = Cpage * PageSize;
+                int startIndex = (Cpage - 1) * PageSize + 1;
+                int endIndex = Cpage * PageSize;
                 #region 获取总记录数
                 if (RecordCount == 0)
                 {
                     RecordCount = int.Parse(DbHelper.ExecuteScalar("select count(*) from " + table + " where " + where).ToString());
                 }
                 #endregion
-                if (cloumn_j > RecordCount) cloumn_j = RecordCount;
-                if (cloumn_i > RecordCount) cloumn_i = RecordCount + 1;
-                string sqlstr = DbHelper.GetPageSql(fileds, table, where, pxstr, cloumn_i, cloumn_j);
+                if (endIndex > RecordCount) endIndex = RecordCount;
+                if (startIndex > RecordCount) startIndex = RecordCount + 1;
+                string sqlstr = DbHelper.GetPageSql(fileds, table, where, pxstr, startIndex, endIndex);
                 if (Debug)
                 {
                     SB.Append(sqlstr);
@@ -293,7 +293,7 @@ namespace Selnotec.Activity.Utility
         /// <returns></returns>
         public string Get_Para(String Filter)
         {
-            string ce = "|" + Filter + "|";
+            string excluded = "|" + Filter + "|";
             System.Web.HttpRequest request = System.Web.HttpContext.Current.Request;
             string url = request.FilePath.Replace("'", "%27").Replace("\"", "%22") + "?";
             if (request.RequestType == "GET")
@@ -304,7 +304,7 @@ namespace Selnotec.Activity.Utility
                     {
                         continue;
                     }
-                    if (ce.IndexOf("|" + key + "|") == -1)
+                    if (excluded.IndexOf("|" + key + "|") == -1)
                     {
                         url += EncodeParam(key) + "=" + EncodeParam(request.QueryString[key]) + "&";
                     }
@@ -318,7 +318,7 @@ namespace Selnotec.Activity.Utility
                     {
                         continue;
                     }
-                    if (ce.IndexOf("|" + key + "|") == -1)
+                    if (excluded.IndexOf("|" + key + "|") == -1)
                     {
                         url += EncodeParam(key) + "=" + EncodeParam(request.Form[key]) + "&";
                     }

@@ -10,7 +10,7 @@ namespace Selnotec.Activity.Utility
         /// <summary>
         /// This is the number of middle page links shown once the total exceeds it.
         /// </summary>
-        const int MPNV = 10;                  //多页码显示系数
+        const int MiddlePageLinks = 10;                  //多页码显示系数
 
         private int _pageSize = 20;
         /// <summary>
@@ -115,10 +115,10 @@ namespace Selnotec.Activity.Utility
             }
 
             int start = 2;
-            // With at most MPNV pages, every page between the first and last is listed.
+            // With at most MiddlePageLinks pages, every page between the first and last is listed.
             int end = maxPage - 1;
 
-            if (maxPage > MPNV)
+            if (maxPage > MiddlePageLinks)
             {
                 if (PageNum > 3)
                 {
@@ -130,14 +130,14 @@ namespace Selnotec.Activity.Utility
                 }
                 // Example: 30 pages with PageNum 10 gives start 8 and end 17, which keeps two
                 // pages before the current one.
-                end = start + MPNV - 1;
+                end = start + MiddlePageLinks - 1;
 
                 // This pulls the window back so it ends just before the last page. Example: 12
                 // pages with PageNum 10 gives start 8, then start 2 and end 11.
-                if (maxPage - start < MPNV)
+                if (maxPage - start < MiddlePageLinks)
                 {
-                    start = maxPage - MPNV;
-                    end = start + MPNV - 1;
+                    start = maxPage - MiddlePageLinks;
+                    end = start + MiddlePageLinks - 1;
                 }
             }
 
@@ -187,7 +187,7 @@ namespace Selnotec.Activity.Utility
             }
 
             //尾页
-            if (maxPage - start > MPNV)
+            if (maxPage - start > MiddlePageLinks)
             {
                 // A leading "..." marks a gap between the window and the last page.
                 sbPage.AppendFormat("<li><a href=\"" + PageUrl + "\" title=\"\">...{0}</a></li>", maxPage);
